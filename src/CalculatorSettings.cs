@@ -31,7 +31,7 @@ namespace Valsara.Advantage
 		public bool UseLCD = true;
 		public int MemoryStackSize = 10;
 		public int TapeStackSize = 50;
-        public Solvers DefaultSolver = Solvers.TriangleRight;
+        public Valsara.Advantage.Enums.Solvers DefaultSolver = Valsara.Advantage.Enums.Solvers.TriangleRight;
 		public bool[] DisplayMiniKeypad = new bool[] {true, false, false, false, false, false, false, false};
 		public bool Keyclick = true;
 		private double lastKey = 0;
@@ -40,7 +40,7 @@ namespace Valsara.Advantage
 		public bool RemoveZeroInches = false;
 		public bool ShutDownOnHide = false;
 		public bool Use16KeyEntryMode = true;
-		public Solvers DefaultEstimator = Solvers.EstimatorBlocks;
+		public Valsara.Advantage.Enums.Solvers DefaultEstimator = Valsara.Advantage.Enums.Solvers.EstimatorBlocks;
 		public string DefaultCurrencyCode = RegionInfo.CurrentRegion.ISOCurrencySymbol;
 		public DateTime LastExchangeRateUpdateDate = DateTime.MinValue;
 		 

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Valsara.Advantage;
+using Valsara.Advantage.Solvers;
+using Xunit;
+
+namespace Calculator.Tests
+{
+	public class EstimatorTests
+	{
+		private static int MeasurementCount(EstimatorBaseControl estimator)
+		{
+			ListBox list = (ListBox)typeof(EstimatorBaseControl).GetField("lstMeasurements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(estimator);
+			return list.Items.Count;
+		}
+
+		private static DimensionalValue Value(double si, string unit)
+		{
+			return new DimensionalValue(si, App.UnitDefinitions[unit], false);
+		}
+
+		// Each estimator's default per-unit setting divides the stored total: the area ones store
+		// 10 and 30 m², the length ones 3 and 5 m (studs: 3 m alone).
+		[Theory]
+		[InlineData(typeof(EstimatorBlocks), 40.0, 484.376)]
+		[InlineData(typeof(EstimatorBricks), 40.0, 2952.3869)]
+		[InlineData(typeof(EstimatorGeneralArea), 40.0, 1.2302)]
+		[InlineData(typeof(EstimatorPaint), 40.0, 1.2302)]
+		[InlineData(typeof(EstimatorPrimer), 40.0, 1.2302)]
+		[InlineData(typeof(EstimatorStain), 40.0, 1.2302)]
+		[InlineData(typeof(EstimatorBoard), 8.0, 3.2808)]
+		[InlineData(typeof(EstimatorRoll), 8.0, 0.0875)]
+		[InlineData(typeof(EstimatorStuds), 3.0, 9.0)]
+		public void StoredMeasurementsGiveTotalsAndStatistics(Type type, double total, double units)
+		{
+			TestEnvironment.Reset();
+			EstimatorBaseControl estimator = (EstimatorBaseControl)Activator.CreateInstance(type);
+			bool area = estimator is EstimatorArea;
+			if (type == typeof(EstimatorStuds))
+			{
+				estimator.Store(Value(3.0, "m"));
+			}
+			else
+			{
+				estimator.Store(Value(area ? 10.0 : 3.0, area ? "m^2^" : "m"));
+				estimator.Store(Value(area ? 30.0 : 5.0, area ? "m^2^" : "m"));
+			}
+			int count = (type == typeof(EstimatorStuds)) ? 1 : 2;
+			Assert.Equal(total, estimator.Fields[0].DimensionalValue.SIValue, 6);
+			Assert.Equal(units, estimator.Fields[area ? EstimatorArea.fiTotalUnits : 4].DimensionalValue.SIValue, 4);
+			int statistics = area ? 9 : 7;
+			Assert.Equal(count, estimator.Fields[statistics].DimensionalValue.SIValue);
+			Assert.Equal(total / count, estimator.Fields[statistics + 4].DimensionalValue.SIValue, 6);
+		}
+
+		[Fact]
+		public void UserSetCostGivesTotalCostAndClearAllKeepsIt()
+		{
+			TestEnvironment.Reset();
+			EstimatorBlocks blocks = new EstimatorBlocks();
+			blocks.Fields[EstimatorArea.fiUnitCost].SetFieldValue(Value(2.0, App.Settings.DefaultCurrencyCode));
+			blocks.Store(Value(10.0, "m^2^"));
+			Assert.Equal(2.0 * 10.0 / 8.258048e-2, blocks.Fields[7].DimensionalValue.SIValue, 6);
+
+			blocks.Clear();
+
+			Assert.Equal(0, MeasurementCount(blocks));
+			Assert.Equal(2.0, blocks.Fields[EstimatorArea.fiUnitCost].DimensionalValue.SIValue);
+			Assert.True(blocks.Fields[EstimatorArea.fiUnitCost].UserSet);
+			Assert.Null(blocks.Fields[0].DimensionalValue.UnitDefinition);
+			Assert.Null(blocks.Fields[EstimatorArea.fiTotalUnits].DimensionalValue.UnitDefinition);
+		}
+
+		[Fact]
+		public void SavedValuesComeBackInANewEstimator()
+		{
+			TestEnvironment.Reset();
+			EstimatorStuds studs = new EstimatorStuds();
+			studs.Fields[EstimatorLength.fiUnitLength].SetFieldValue(Value(0.6, "m"));
+			studs.Store(Value(3.0, "m"));
+			studs.Store(Value(1.5 * 0.3048, "ft"));
+			studs.SaveValues();
+
+			EstimatorStuds again = new EstimatorStuds();
+
+			Assert.Equal(2, MeasurementCount(again));
+			Assert.Equal(0.6, again.Fields[EstimatorLength.fiUnitLength].DimensionalValue.SIValue, 9);
+			Assert.Equal(Math.Ceiling((3.0 + 1.5 * 0.3048) / 0.6) + 1, again.Fields[4].DimensionalValue.SIValue);
+		}
+
+		[Fact]
+		public void AFivePartLineOfTheOldFormatLandsOneRowUp()
+		{
+			string folder = TestEnvironment.Reset();
+			File.WriteAllText(folder + "\\EstimatorBlocks.txt", "2|Single Block Area|Area|m^2^|0.5\n");
+
+			EstimatorBlocks blocks = new EstimatorBlocks();
+
+			Assert.Equal(0.5, blocks.Fields[EstimatorArea.fiUnitArea].DimensionalValue.SIValue, 9);
+			Assert.True(blocks.Fields[EstimatorArea.fiUnitArea].UserSet);
+		}
+	}
+}
