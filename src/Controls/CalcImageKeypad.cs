@@ -449,7 +449,7 @@ namespace Valsara.Advantage.Controls {
                             this.columns[2].InitColumn(82, 117, 6);
                             this.columns[2].Buttons[0].InitButton(  2,  24, KeyCommands.Key13);
                             this.columns[2].Buttons[1].InitButton( 27,  49, KeyCommands.Key10);
-                            this.columns[2].Buttons[2].InitButton( 52,  64, KeyCommands.Key7);
+                            this.columns[2].Buttons[2].InitButton( 52,  74, KeyCommands.Key7);
                             this.columns[2].Buttons[3].InitButton( 77,  100, KeyCommands.Key4);
                             this.columns[2].Buttons[4].InitButton(103,  126, KeyCommands.Key1);
                             this.columns[2].Buttons[5].InitButton(129,  154, KeyCommands.Key0);
@@ -457,7 +457,7 @@ namespace Valsara.Advantage.Controls {
                             this.columns[3].InitColumn(122, 157, 6);
                             this.columns[3].Buttons[0].InitButton(  2,  24, KeyCommands.Key14);
                             this.columns[3].Buttons[1].InitButton( 27,  49, KeyCommands.Key11);
-                            this.columns[3].Buttons[2].InitButton( 52,  64, KeyCommands.Key8);
+                            this.columns[3].Buttons[2].InitButton( 52,  74, KeyCommands.Key8);
                             this.columns[3].Buttons[3].InitButton( 77,  100, KeyCommands.Key5);
                             this.columns[3].Buttons[4].InitButton(103,  126, KeyCommands.Key2);
                             this.columns[3].Buttons[5].InitButton(129,  154, KeyCommands.KeyDecimal);
@@ -465,7 +465,7 @@ namespace Valsara.Advantage.Controls {
                             this.columns[4].InitColumn(162, 197, 6);
                             this.columns[4].Buttons[0].InitButton (  2,  24, KeyCommands.Key15);
                             this.columns[4].Buttons[1].InitButton ( 27,  49, KeyCommands.Key12);
-                            this.columns[4].Buttons[2].InitButton ( 52,  64, KeyCommands.Key9);
+                            this.columns[4].Buttons[2].InitButton ( 52,  74, KeyCommands.Key9);
                             this.columns[4].Buttons[3].InitButton ( 77,  100, KeyCommands.Key6);
                             this.columns[4].Buttons[4].InitButton (103,  126, KeyCommands.Key3);
                             if(App.Settings.RPNMode) {
