@@ -35,7 +35,7 @@ namespace Valsara.Advantage
 		public bool[] DisplayMiniKeypad = new bool[] {true, false, false, false, false, false, false, false};
 		public bool Keyclick = true;
 		private double lastKey = 0;
-		public string[] quickPickQTs = new string[] {"Length", "Length", "Length", "Length", "Area", "Area", "Volume", "Volume", "Angle", "Currency", "Mass", "Number"};
+		public string[] quickPickQTs = new string[] {"Length", "Length", "Length", "Length", "Area", "Area", "Volume", "Volume", "Angle", "Mass", "Mass", "Number"};
 		public string[] quickPickUnits = new string[] {"ft", "in", "yd", "m", "ft^2^", "m^2^", "ft^3^", "m^3^", "deg", "lb", "kg", "DEC"};
 		public bool RemoveZeroInches = false;
 		public bool ShutDownOnHide = false;
@@ -171,6 +171,77 @@ namespace Valsara.Advantage
 			sw.WriteLine(Convert.ToString((int)this.DefaultEstimator));
 
 			sw.Close();
+		}
+
+		/// <summary>
+		/// Read the settings back in the order SaveSettings writes them; its "na" lines are skipped.
+		/// </summary>
+		/// <param name="settingsFile">Setting file to read from.</param>
+		public void LoadSettings(string settingsFile)
+		{
+			StreamReader sr = new StreamReader(settingsFile);
+
+			sr.ReadLine(); // na
+			this.UnitSystem = (UnitSystems)Convert.ToInt32(sr.ReadLine());
+			this.PrecisionMethod = (DisplayPrecisionMethods)Convert.ToInt32(sr.ReadLine());
+			this.PrecisionDecimalPlaces = Convert.ToInt32(sr.ReadLine());
+			this.PrecisionDecimalThreshold = Convert.ToInt32(sr.ReadLine());
+			this.PrecisionSigFigs = Convert.ToInt32(sr.ReadLine());
+			this.PrecisionSigFigThreshold = Convert.ToInt32(sr.ReadLine());
+
+			sr.ReadLine(); // na
+
+			this.DisplayDegreesAsDecimal = Convert.ToBoolean(sr.ReadLine());
+
+			sr.ReadLine(); // na
+
+			this.FractionDenominator = Convert.ToInt32(sr.ReadLine());
+			this.ResetUnitToDefaultOnClear = Convert.ToBoolean(sr.ReadLine());
+
+			this.MemoryStackSize = Convert.ToInt32(sr.ReadLine());
+			this.TapeStackSize = Convert.ToInt32(sr.ReadLine());
+
+			this.RPNMode = Convert.ToBoolean(sr.ReadLine());
+
+			this.DefaultSolver = (Valsara.Advantage.Enums.Solvers)Convert.ToInt32(sr.ReadLine());
+
+			sr.ReadLine(); // na
+
+			sr.ReadLine(); // na
+
+			this.UseLCD = Convert.ToBoolean(sr.ReadLine());
+
+			this.Keyclick = Convert.ToBoolean(sr.ReadLine());
+
+			for(int i=0; i<quickPickCount; i++) 
+			{
+				quickPickQTs[i] = sr.ReadLine();
+				quickPickUnits[i] = sr.ReadLine();
+			}
+
+			this.RemoveZeroInches = Convert.ToBoolean(sr.ReadLine());
+			this.ShutDownOnHide = Convert.ToBoolean(sr.ReadLine());
+
+			this.Use16KeyEntryMode = Convert.ToBoolean(sr.ReadLine());
+
+			this.DisplayDegreesAsDecimal = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayFeetInchesAsDecimal = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayHoursMinsSecsAsDecimal = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayMillisecondsOnDegreesValues = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayMillisecondsOnTimeValues = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayNumbersAsDecimal = Convert.ToBoolean(sr.ReadLine());
+			this.DisplayOtherUnitsAsDecimal = Convert.ToBoolean(sr.ReadLine());
+
+			this.ConfirmClears = Convert.ToBoolean(sr.ReadLine());
+			this.OtherFractionDenominator = Convert.ToInt32(sr.ReadLine());
+
+			this.DefaultCurrencyCode = sr.ReadLine();
+			// written as year,month,day
+			string[] date = sr.ReadLine().Split(',');
+			this.LastExchangeRateUpdateDate = new DateTime(Convert.ToInt32(date[0]), Convert.ToInt32(date[1]), Convert.ToInt32(date[2]));
+			this.DefaultEstimator = (Valsara.Advantage.Enums.Solvers)Convert.ToInt32(sr.ReadLine());
+
+			sr.Close();
 		}
 
 		

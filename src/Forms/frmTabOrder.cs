@@ -20,6 +20,42 @@ namespace Valsara.Advantage.Forms
 		private Button btnDown;
 		private Rectangle itemBoxRec;
 
+		public frmTabOrder(MainTabTypes[] tabs)
+		{
+			btnUp = new Button();
+			btnUp.Text = "Up";
+			btnUp.Bounds = new Rectangle(172, 30, 60, 23);
+			btnUp.Click += new EventHandler(btnUp_Click);
+
+			btnDown = new Button();
+			btnDown.Text = "Down";
+			btnDown.Bounds = new Rectangle(172, 58, 60, 23);
+			btnDown.Click += new EventHandler(btnDown_Click);
+
+			// The rows sit inside the frame OnPaint draws at (1, 1, 238, 240), below its caption and
+			// left of the buttons. The array is reordered in place, so the caller sees the new order.
+			TabArray = tabs;
+			itemBoxRec = new Rectangle(8, 30, 158, TabArray.Length * itemHeight);
+			selectedIndex = 0;
+			EnableButtons();
+
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.ClientSize = new Size(240, 242);
+			this.BackColor = Color.White;
+			this.Controls.Add(btnUp);
+			this.Controls.Add(btnDown);
+			this.Text = "Main Tab Order";
+			this.StartPosition = FormStartPosition.Manual;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Icon = App.Images.GetAppIcon();
+			this.ShowInTaskbar = false;
+
+			// position it at the last remembered position
+			this.Location = new Point(App.WinSettings.OptionsFormLeft, App.WinSettings.OptionsFormTop);
+			this.TopMost = App.WinSettings.TopMost;
+		}
+
 		private void btnUp_Click(object sender, System.EventArgs e)
 		{
 			// EnableButtons disables Up at index 0, so selectedIndex - 1 stays in range. Down
