@@ -80,7 +80,8 @@ namespace Valsara.Advantage.Controls
 			{
 				right.Alignment = StringAlignment.Far;
 				right.LineAlignment = StringAlignment.Center;
-				e.Graphics.DrawString(XValue.DisplayText, valueFont, App.Brushes.Black, xValueRect, right);
+				// kept 4 px off the right edge
+				e.Graphics.DrawString(XValue.DisplayText, valueFont, App.Brushes.Black, new Rectangle(0, 0, xValueRect.Width - 4, xValueRect.Height), right);
 			}
 			if (XValue.UnitDefinition != null)
 			{
