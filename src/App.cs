@@ -178,7 +178,8 @@ namespace Valsara.Advantage
 		/// </summary>
 		public static void KeyClick()
 		{
-			if (Settings.Keyclick) System.Media.SystemSounds.Beep.Play();
+			// a short beep: SystemSounds loops forever under Mono on a machine without a sound device
+			if (Settings.Keyclick) Console.Beep(2000, 10);
 		}
 
 		/// <summary>
