@@ -61,6 +61,25 @@ namespace Calculator.Tests
 		}
 
 		[Fact]
+		public void PickingAnEstimatorSavesTheOldOneAndRemembersTheNew()
+		{
+			TestEnvironment.Reset();
+			frmMain main = new frmMain();
+			main.Show();
+			((TabControl)Field(main, "tabMain")).SelectedIndex = 1;
+
+			// The menu's fifth item is Paint.
+			((ContextMenu)Field(main, "estimatorMenu")).MenuItems[4].PerformClick();
+
+			Assert.IsType<Valsara.Advantage.Solvers.EstimatorPaint>(Field(main, "estimator"));
+			Assert.Equal(Solvers.EstimatorPaint, App.Settings.DefaultEstimator);
+			Assert.True(File.Exists(App.ApplicationSettingsPath + "\\EstimatorBlocks.txt"));
+			// The new estimator's fields open at their first row.
+			Assert.Equal(0, ((ListBox)Field(Field(main, "estimator"), "lstData")).TopIndex);
+			main.Close();
+		}
+
+		[Fact]
 		public void TabOrderUpAndDownReorderTheTabs()
 		{
 			TestEnvironment.Reset();

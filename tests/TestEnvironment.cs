@@ -23,6 +23,8 @@ namespace Calculator.Tests
 			App.Settings = new CalculatorSettings();
 			App.Settings.ConfirmClears = false;
 			App.Settings.Keyclick = false;
+			// a closed main window disposes the display it held
+			App.MainDisplay = new Valsara.Advantage.Controls.CalcImageDisplay();
 			return folder;
 		}
 	}

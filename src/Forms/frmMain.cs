@@ -178,8 +178,9 @@ namespace Valsara.Advantage.Forms
 					break;
 			}
 			estimator.ConvertValue += new EventHandler(estimator_ConvertValue);
-			pages[(int)MainTabTypes.Estimator].Controls.Add(estimator);
+			// Sized before it is added: a list made while 0 px high opens scrolled down a row.
 			LayoutEstimator();
+			pages[(int)MainTabTypes.Estimator].Controls.Add(estimator);
 			estimator.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			kpEstimator.Text = estimator.Name;
 			App.Settings.DefaultEstimator = estimator.SolverType;
