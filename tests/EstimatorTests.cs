@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Valsara.Advantage;
 using Valsara.Advantage.Solvers;
@@ -99,6 +100,87 @@ namespace Calculator.Tests
 
 			Assert.Equal(0.5, blocks.Fields[EstimatorArea.fiUnitArea].DimensionalValue.SIValue, 9);
 			Assert.True(blocks.Fields[EstimatorArea.fiUnitArea].UserSet);
+		}
+
+		[Fact]
+		public void DiagramOpensOneFormAndRetitlesItForTheNextEstimator()
+		{
+			TestEnvironment.Reset();
+			FieldInfo shared = typeof(SolverBaseControl).GetField("frmDiagram", BindingFlags.NonPublic | BindingFlags.Static);
+
+			new EstimatorBlocks().Diagram();
+			Form diagram = (Form)shared.GetValue(null);
+			Assert.Equal("Blocks", diagram.Text);
+			Assert.True(diagram.Visible);
+
+			new EstimatorPaint().Diagram();
+			Assert.Same(diagram, shared.GetValue(null));
+			Assert.Equal("Paint", diagram.Text);
+			diagram.Close();
+		}
+
+		[Fact]
+		public void SaveMeasurementsWritesANumberedList()
+		{
+			TestEnvironment.Reset();
+			EstimatorBlocks blocks = new EstimatorBlocks();
+			blocks.Store(Value(10.0, "m^2^"));
+			blocks.Store(Value(30.0, "m^2^"));
+			MemoryStream stream = new MemoryStream();
+			StreamWriter writer = new StreamWriter(stream);
+
+			blocks.FormatAndSaveMeasurements(writer);
+			writer.Flush();
+
+			string[] lines = System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimEnd().Split('\n');
+			Assert.Equal(3, lines.Length);
+			Assert.Equal("Measurements:", lines[0].TrimEnd());
+			Assert.StartsWith("  1: 10", lines[1]);
+			Assert.StartsWith("  2: 30", lines[2]);
+		}
+
+		[Fact]
+		public void FixMovesBetweenFieldsAndReleasesOnTheSameField()
+		{
+			TestEnvironment.Reset();
+			EstimatorBlocks blocks = new EstimatorBlocks();
+			SolverField area = blocks.Fields[EstimatorArea.fiUnitArea];
+			SolverField cost = blocks.Fields[EstimatorArea.fiUnitCost];
+
+			blocks.ActiveField = area;
+			blocks.Fix();
+			Assert.Same(area, blocks.FixField);
+			Assert.True(area.UserFix);
+
+			blocks.ActiveField = cost;
+			blocks.Fix();
+			Assert.Same(cost, blocks.FixField);
+			Assert.True(cost.UserFix);
+			Assert.False(area.UserFix);
+
+			blocks.Fix();
+			Assert.Null(blocks.FixField);
+			Assert.False(cost.UserFix);
+		}
+
+		[Fact]
+		public void DefaultsPutBackASettingAndRecallCopiesTheSelectedMeasurement()
+		{
+			TestEnvironment.Reset();
+			EstimatorBlocks blocks = new EstimatorBlocks();
+			blocks.Fields[EstimatorArea.fiUnitArea].SetFieldValue(Value(0.5, "m^2^"));
+			blocks.ResetDefaults();
+			Assert.Equal(8.258048e-2, blocks.Fields[EstimatorArea.fiUnitArea].DimensionalValue.SIValue, 9);
+
+			blocks.Store(Value(10.0, "m^2^"));
+			blocks.Store(Value(30.0, "m^2^"));
+			ListBox list = (ListBox)typeof(EstimatorBaseControl).GetField("lstMeasurements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(blocks);
+			list.SelectedIndex = 1;
+			blocks.Recall();
+
+			Assert.NotSame(blocks.SelectedMeasurement, App.MainDisplay.XValue);
+			Assert.Equal(30.0, App.MainDisplay.XValue.SIValue, 9);
+			Assert.Equal("m^2^", App.MainDisplay.XValue.UnitDefinition.Symbol);
 		}
 	}
 }
