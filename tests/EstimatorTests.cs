@@ -10,10 +10,14 @@ namespace Calculator.Tests
 {
 	public class EstimatorTests
 	{
+		private static ListBox Measurements(EstimatorBaseControl estimator)
+		{
+			return (ListBox)typeof(EstimatorBaseControl).GetField("lstMeasurements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(estimator);
+		}
+
 		private static int MeasurementCount(EstimatorBaseControl estimator)
 		{
-			ListBox list = (ListBox)typeof(EstimatorBaseControl).GetField("lstMeasurements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(estimator);
-			return list.Items.Count;
+			return Measurements(estimator).Items.Count;
 		}
 
 		private static DimensionalValue Value(double si, string unit)
@@ -174,8 +178,7 @@ namespace Calculator.Tests
 
 			blocks.Store(Value(10.0, "m^2^"));
 			blocks.Store(Value(30.0, "m^2^"));
-			ListBox list = (ListBox)typeof(EstimatorBaseControl).GetField("lstMeasurements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(blocks);
-			list.SelectedIndex = 1;
+			Measurements(blocks).SelectedIndex = 1;
 			blocks.Recall();
 
 			Assert.NotSame(blocks.SelectedMeasurement, App.MainDisplay.XValue);
