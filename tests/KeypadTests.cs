@@ -64,6 +64,11 @@ namespace Calculator.Tests
 						Assert.Equal(KeyCommands.KeyClear, Click(kp, 220, 25));
 					}
 				}
+				// Every layout has an image: the top/left constructor takes its height from it.
+				using (CalcImageKeypad kp = new CalcImageKeypad(form, index, 0, 0))
+				{
+					Assert.True(kp.Height > 0, index.ToString());
+				}
 			}
 
 			using (CalcImageKeypad kp = new CalcImageKeypad(form, KeypadIndex.MainKeypadWithTabs))

@@ -747,7 +747,7 @@ namespace Valsara.Advantage.Controls {
                             if(unitBtn.Length > 8) {
                                 unitBtn = unitBtn.Substring(0,8);
                             }
-                            DrawText.DrawString(graphics, unitBtn, App.Fonts.UnitButton, App.Brushes.Black, rect,
+                            DrawText.DrawString(graphics, unitBtn, App.Fonts.UnitButtonSmall, App.Brushes.Black, rect,
                                 ContentAlignment.MiddleCenter, false, true);
                         } else {
                             DrawText.DrawString(graphics, unitBtn, App.Fonts.UnitButton, App.Brushes.Black, rect,
@@ -1075,6 +1075,7 @@ namespace Valsara.Advantage.Controls {
                     // unit labels are drawn in OnPaint
                     break;
 
+                case KeypadIndex.MiniMath:   // the same keys and grid as Math1
                 case KeypadIndex.Math1:
                     dk = new DrawKeypad(203, 59, 1.0, Color.FromArgb(255,247,213), Color.White,         Color.FromArgb(100, 100, 100), true, 0, Color.White);
                     // column 1
@@ -1217,7 +1218,9 @@ namespace Valsara.Advantage.Controls {
             // unchanged.
             if(dk != null) {
                 // The bitmaps are taken from the drawer before it is disposed; from here on this
-                // control owns them and releases them in Dispose.
+                // control owns them and releases them on the next redraw or in Dispose.
+                if(kpImage != null) kpImage.Dispose();
+                if(kpPressed != null) kpPressed.Dispose();
                 kpImage = dk.KeypadBitmap;
                 kpPressed    = dk.KeypadPressedBitmap;
                 dk.Dispose();
