@@ -1,8 +1,11 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Valsara.Advantage;
+using Valsara.Advantage.Forms;
 using Valsara.Advantage.Solvers;
 using Xunit;
 
@@ -120,6 +123,28 @@ namespace Calculator.Tests
 			new EstimatorPaint().Diagram();
 			Assert.Same(diagram, shared.GetValue(null));
 			Assert.Equal("Paint", diagram.Text);
+			diagram.Close();
+		}
+
+		[Fact]
+		public void DiagramPagesFollowItsFiles()
+		{
+			TestEnvironment.Reset();
+			frmSchematic diagram = new frmSchematic("Two pages", new string[] { "EstimatorBlock", "EstimatorPaint" });
+			diagram.Show();
+			Control page2 = diagram.Controls.Cast<Control>().First(c => c.Text == "2");
+			Assert.False(diagram.Controls.Cast<Control>().First(c => c.Text == "3").Visible);
+
+			// page 2 shown, then a one-page diagram: it opens at page 1, without page buttons
+			((Button)page2).PerformClick();
+			diagram.ResetDiagram("Blocks", new string[] { "EstimatorBlock" });
+			Assert.False(page2.Visible);
+			using (Bitmap b = new Bitmap(240, 295))
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				typeof(frmSchematic).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(diagram, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, 240, 295)) });
+			}
 			diagram.Close();
 		}
 

@@ -75,6 +75,8 @@ namespace Valsara.Advantage.Forms
 				btnPage3.Click += new System.EventHandler(this.btnPage3_Click);
 				btnPage3.BackColor = System.Drawing.SystemColors.Control;
 				btnPage3.TabIndex = 2;
+				// a diagram of two files has no page 3
+				btnPage3.Visible = (fileNames.Length > 2);
 				// add controls
 				this.Controls.Add(this.btnPage3);
 				this.Controls.Add(this.btnPage2);
@@ -170,6 +172,13 @@ namespace Valsara.Advantage.Forms
 		{
 			this.Text = caption;
 			this.fileNames = graphicFileNames;
+			// The new diagram opens at page 1, with buttons only for the pages it has.
+			if(btnPage1 != null)
+			{
+				btnPage1_Click(this, EventArgs.Empty);
+				lblPage.Visible = btnPage1.Visible = btnPage2.Visible = (fileNames.Length > 1);
+				btnPage3.Visible = (fileNames.Length > 2);
+			}
 			this.Invalidate();
 		}
 

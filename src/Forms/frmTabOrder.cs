@@ -64,7 +64,7 @@ namespace Valsara.Advantage.Forms
 			TabArray[selectedIndex] = TabArray[selectedIndex-1];
 			TabArray[selectedIndex-1] = temp;
 			--selectedIndex;
-			DrawIcons(this.CreateGraphics());
+			using(Graphics g = this.CreateGraphics()) DrawIcons(g);
 			EnableButtons();
 		}
 
@@ -74,7 +74,7 @@ namespace Valsara.Advantage.Forms
 			TabArray[selectedIndex] = TabArray[selectedIndex+1];
 			TabArray[selectedIndex+1] = temp;
 			++selectedIndex;
-			DrawIcons(this.CreateGraphics());
+			using(Graphics g = this.CreateGraphics()) DrawIcons(g);
 			EnableButtons();
 		}
 
@@ -116,7 +116,7 @@ namespace Valsara.Advantage.Forms
 				// The row comes from the click's offset into the box. A click 50 px below its top
 				// gives floor(50 / 23) = row 2.
 				selectedIndex = (int) Math.Floor((e.Y-itemBoxRec.Y)/(double)itemHeight);
-				DrawIcons(CreateGraphics());
+				using(Graphics g = CreateGraphics()) DrawIcons(g);
 				EnableButtons();
 			}
 			base.OnMouseDown (e);
