@@ -193,6 +193,26 @@ namespace Calculator.Tests
 		}
 
 		[Fact]
+		public void PushingASpecifiedFieldDropsTheOldest()
+		{
+			TestEnvironment.Reset();
+			EstimatorBlocks blocks = new EstimatorBlocks();
+			// two slots, emptied with -1 as Clear leaves them
+			int[] specified = new int[] { -1, -1 };
+			typeof(SolverBaseControl).GetField("SpecifiedFields", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(blocks, specified);
+			MethodInfo push = typeof(SolverBaseControl).GetMethod("PushSpecifiedField", BindingFlags.NonPublic | BindingFlags.Instance);
+			blocks.Fields[0].UserSet = blocks.Fields[1].UserSet = true;
+
+			foreach (int field in new int[] { 0, 1, 2 })
+			{
+				push.Invoke(blocks, new object[] { field });
+			}
+			Assert.Equal(new int[] { 2, 1 }, specified);
+			Assert.False(blocks.Fields[0].UserSet);
+			Assert.True(blocks.Fields[1].UserSet);
+		}
+
+		[Fact]
 		public void DefaultsPutBackASettingAndRecallCopiesTheSelectedMeasurement()
 		{
 			TestEnvironment.Reset();

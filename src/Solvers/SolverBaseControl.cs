@@ -290,11 +290,13 @@ namespace Valsara.Advantage.Solvers
 
 		protected void PushSpecifiedField(int newIndex)
 		{
-			for(int n = SpecifiedFields.Length; n > 0; n--)
+			for(int n = SpecifiedFields.Length - 1; n > 0; n--)
 			{
-				Fields[SpecifiedFields[n]].UserSet = false;
+				// -1 marks an empty slot
+				if(SpecifiedFields[n] >= 0) Fields[SpecifiedFields[n]].UserSet = false;
 				SpecifiedFields[n] = SpecifiedFields[n-1];
 			}
+			SpecifiedFields[0] = newIndex;
 		}
 
 		protected void RemoveSpecifiedField(int removeIndex)
