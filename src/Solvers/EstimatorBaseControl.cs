@@ -362,7 +362,6 @@ namespace Valsara.Advantage.Solvers
                         }
                         else
                         {
-                            int idx = lstData.SelectedIndex;
                             lstData.ClearSelectedItem();
                         }
                         break;
@@ -440,7 +439,7 @@ namespace Valsara.Advantage.Solvers
                 File.Delete(measurementsFilePath);
             }
 
-            StreamWriter sr = new StreamWriter(measurementsFilePath);
+            StreamWriter sw = new StreamWriter(measurementsFilePath);
             for (int i = 0; i < lstMeasurements.Items.Count; i++)
             {
                 try
@@ -458,7 +457,7 @@ namespace Valsara.Advantage.Solvers
                             // Line format: index, quantity type name, unit symbol, SI value,
                             // fraction denominator, decimal flag; ReadValues reads fields 1 to 5
                             // in this order.
-                            sr.WriteLine(i.ToString() + App.DataSeperator +
+                            sw.WriteLine(i.ToString() + App.DataSeperator +
                                 dv.UnitDefinition.QuantityType.Name + App.DataSeperator +
                                 dv.UnitDefinition.Symbol + App.DataSeperator +
                                 dv.SIValue.ToString() + App.DataSeperator +
@@ -475,7 +474,7 @@ namespace Valsara.Advantage.Solvers
                 }
             }
 
-            sr.Close();
+            sw.Close();
         }
 
         public void FormatAndSaveMeasurements(StreamWriter sw)
