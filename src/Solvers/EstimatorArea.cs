@@ -104,9 +104,7 @@ namespace Valsara.Advantage.Solvers
                 double totalArea = 0;
                 double maxArea = double.MinValue;
                 double minArea = double.MaxValue;
-                double range = 0;
                 double avg = 0;
-                double numberOfValues = 0;
 
                 if (!Fields[fiTotalArea].UserSet)
                 {
@@ -117,7 +115,6 @@ namespace Valsara.Advantage.Solvers
                     
                     foreach (DimensionalValue val in lstMeasurements.Items)
                     {
-                        numberOfValues++;
                         totalArea += val.SIValue;
                         if (val.SIValue > maxArea) maxArea = val.SIValue;
                         if (val.SIValue < minArea) minArea = val.SIValue;

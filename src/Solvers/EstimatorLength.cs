@@ -97,9 +97,7 @@ namespace Valsara.Advantage.Solvers
                 double totalLength = 0;
                 double maxLength = double.MinValue;
                 double minLength = double.MaxValue;
-                double range = 0;
                 double avg = 0;
-                double numberOfValues = 0;
 
 
                 // With no user total, the count and statistics come from the list; an empty list
@@ -112,7 +110,6 @@ namespace Valsara.Advantage.Solvers
 
                     foreach (DimensionalValue val in lstMeasurements.Items)
                     {
-                        numberOfValues++;                        
                         totalLength += val.SIValue;
                         if (val.SIValue > maxLength) maxLength = val.SIValue;
                         if (val.SIValue < minLength) minLength = val.SIValue;
