@@ -335,8 +335,7 @@ namespace Valsara.Advantage.Solvers
 			// empty end.
 			if(SpecifiedFields[specifiedFieldsPosition] == removeField.SolverIndex)
 			{
-				string[] warningText = new string[5] { "Setting '", newField.Name, "' will clear the setting for '", removeField.Name, "'.\n\r\n\rWould you like to continue?" };
-				if (MessageBox.Show(string.Join("", warningText), "Verify Field Set", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) return false;
+				if (MessageBox.Show("Setting '" + newField.Name + "' will clear the setting for '" + removeField.Name + "'.\n\r\n\rWould you like to continue?", "Verify Field Set", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) return false;
 				Fields[SpecifiedFields[specifiedFieldsPosition]].UserSet = false;
 				for(int n = specifiedFieldsPosition; n < SpecifiedFields.Length-1; n++)
 				{
@@ -438,15 +437,9 @@ namespace Valsara.Advantage.Solvers
 
 		protected bool PromptToClearIncompatibleField(SolverField settingField, SolverField incompatibleField)
 		{
-			string[] warningText = new string[7] {
-													 "The specified value for '",   settingField.Name,
-													 "' is incompatible with the previous setting for '",
-													 incompatibleField.Name,
-													 "'.\n\r\n\rWould you like to clear the value for '",
-													  incompatibleField.Name,
-													  "'?"
-												 };
-			DialogResult result = MessageBox.Show(String.Join("", warningText), "Incompatible Value",
+			DialogResult result = MessageBox.Show("The specified value for '" + settingField.Name +
+				"' is incompatible with the previous setting for '" + incompatibleField.Name +
+				"'.\n\r\n\rWould you like to clear the value for '" + incompatibleField.Name + "'?", "Incompatible Value",
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 			if (result == DialogResult.No)  return false;
 			RemoveSpecifiedField(incompatibleField.SolverIndex);
@@ -813,7 +806,6 @@ namespace Valsara.Advantage.Solvers
 				try
 				{
                     DimensionalValue field = Fields[n].DimensionalValue;
-                    string[] saveData;
                     if (Fields[n].UserSet)
 					{
 						if ((field != null)&&(field.UnitDefinition != null))
@@ -837,9 +829,8 @@ namespace Valsara.Advantage.Solvers
 						{
 							// A field with no unit throws here, and the catch below falls back to
 							// the last unit the field used.
-							saveData = new string[7] { n.ToString(), App.DataSeperator, "LastUnitsUsed", App.DataSeperator,
-                                                                                   field.UnitDefinition.QuantityType.Name, App.DataSeperator, field.UnitDefinition.Symbol };
-							sw.WriteLine(string.Join("", saveData));							
+							sw.WriteLine(n + App.DataSeperator + "LastUnitsUsed" + App.DataSeperator +
+								field.UnitDefinition.QuantityType.Name + App.DataSeperator + field.UnitDefinition.Symbol);
 						}
 						catch
 						{
@@ -849,9 +840,8 @@ namespace Valsara.Advantage.Solvers
 								// line at all.
 								if (Fields[n].LastUnitDefinition != null)
 								{
-									saveData = new string[7] { n.ToString(), App.DataSeperator, "LastUnitsUsed", App.DataSeperator,
-																  Fields[n].LastUnitDefinition.QuantityType.Name, App.DataSeperator, Fields[n].LastUnitDefinition.Symbol };
-									sw.WriteLine(string.Join("", saveData));
+									sw.WriteLine(n + App.DataSeperator + "LastUnitsUsed" + App.DataSeperator +
+										Fields[n].LastUnitDefinition.QuantityType.Name + App.DataSeperator + Fields[n].LastUnitDefinition.Symbol);
 								}
 							}
 							catch
