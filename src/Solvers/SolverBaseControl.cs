@@ -760,14 +760,14 @@ namespace Valsara.Advantage.Solvers
 					{
 						try
 						{
-							int n2 = Convert.ToInt32(vals[0]);
+							int index = Convert.ToInt32(vals[0]);
 							// For "2|Name|LastUnitsUsed|..." parts 1 to 3 would be "Name",
 							// "LastUnitsUsed" and the quantity type, which does not match this
 							// check. It matches only lines split into index, "LastUnitsUsed",
 							// quantity type and unit, which is the form SaveValues writes.
 							if (vals[1] == "LastUnitsUsed")
 							{
-								Fields[n2].LastUnitDefinition = App.QuantityTypes[vals[2]].UnitDefinitions[vals[3]];
+								Fields[index].LastUnitDefinition = App.QuantityTypes[vals[2]].UnitDefinitions[vals[3]];
 							}
 						}
 						catch
