@@ -696,7 +696,7 @@ namespace Valsara.Advantage.Controls {
                 if(lastKeyPressed != KeyCommands.KeyNone) {
                     // The command is mapped to a slot in quickPickUnits; the label shows whatever
                     // unit symbol that slot holds.
-                    int index =  App.GetUnitButtonIndex(lastKeyPressed) ; // some index 1-12
+                    int index =  App.GetUnitButtonIndex(lastKeyPressed) ; // some index 0-11
                     string unitBtn = App.Settings.quickPickUnits[index];  // some symbol (i.e. "mph")
 
                     // Labels longer than 6 characters use the smaller font, and labels longer than
@@ -741,7 +741,7 @@ namespace Valsara.Advantage.Controls {
                         // For example, column 1 (53 to 99) and the button from 21 to 36 give the
                         // rectangle (53, 21, 46, 15).
                         rect = new Rectangle(column.left, btn.top, column.right - column.left, btn.bottom - btn.top);
-                        int index =  App.GetUnitButtonIndex(btn.keyID) ; // some index 1-12
+                        int index =  App.GetUnitButtonIndex(btn.keyID) ; // some index 0-11
                         string unitBtn = App.Settings.quickPickUnits[index];  // some symbol (i.e. "mph")
                         if(unitBtn.Length > 6) {
                             if(unitBtn.Length > 8) {
@@ -762,15 +762,11 @@ namespace Valsara.Advantage.Controls {
         /// under the mouse, then redraws that key as pressed.
 	 	/// </summary>
         protected override void OnMouseDown(MouseEventArgs e) {
-            // The panel finds itself in its parent's control list to read its own focus state;
-            // this assumes Parent is set, which every constructor does first.
-            int index = Parent.Controls.IndexOf(this) ;
-            bool focused = Parent.Controls[index].Focused;
-            if(!focused) {
-                focused = Focus();
-            };
+            if(!Focused) {
+                Focus();
+            }
             // in case I got a MouseDown before anyone else
-            if(Parent.Controls[index].Focused) {
+            if(Focused) {
 
                 // search the array to find the one that the mouse clicked.
                 lastKeyPressed = GetKeyPressed(e.X, e.Y);
@@ -787,7 +783,7 @@ namespace Valsara.Advantage.Controls {
 
         /// <summary> Handle Mouse button up message. </summary>
         protected override void OnMouseUp(MouseEventArgs e) {
-            if(Parent.Controls[Parent.Controls.IndexOf(this)].Focused) {
+            if(Focused) {
                 if(lastKeyPressed != KeyCommands.KeyNone) {
                     // The command fires only if the release lands on the same key as the press, so
                     // dragging off a button cancels it.
